@@ -5,7 +5,7 @@ using Awesomium;
 
 namespace WebControlWrapper
 {
-    public class BrowserContainer : IDisposable
+    public partial class BrowserContainer : IDisposable
     {
         private unsafe WebCore* webCore;
         private unsafe WebView* webView;
@@ -40,7 +40,7 @@ namespace WebControlWrapper
                 webCore = WebCore.New(LogLevel.LogNormal, true, PixelFormat.Bgra);
                 // The view is created after the core exists, since it is made by the core.
                 webView = webCore->CreateWebView(Width, Height, false, false, 70);
-                webListener = MyWebViewListener.New();
+                webListener = MyWebViewListener.New(this);
                 // The listener is attached so title and loading updates reach it; Title reads from
                 // it.
                 webView->SetListener((WebViewListener*)webListener);
@@ -55,7 +55,7 @@ namespace WebControlWrapper
             {
                 webCore = WebCore.New(LogLevel.LogNormal, true, PixelFormat.Bgra);
                 webView = webCore->CreateWebView(Width, Height, false, false, 70);
-                webListener = MyWebViewListener.New();
+                webListener = MyWebViewListener.New(this);
                 webView->SetListener((WebViewListener*)webListener);
             }
         }
@@ -133,6 +133,13 @@ namespace WebControlWrapper
                     // does not change when the page title changes later.
                     return new string(webListener->title.c_str());
                 }
+            }
+        }
+        public void LoadURL(string url)
+        {
+            unsafe
+            {
+                webView->LoadURL(url);
             }
         }
         public void SetSize(int W, int H)
