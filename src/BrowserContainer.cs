@@ -12,6 +12,7 @@ namespace WebControlWrapper
         private unsafe MyWebViewListener* webListener;
         private int Width;
         private int Height;
+        private StrongBox<bool> freed = new StrongBox<bool>();
         /// <summary>
         /// Shares the native pointers with b, so both instances refer to the same engine, view and
         /// listener; disposing either frees them for both.
@@ -23,6 +24,7 @@ namespace WebControlWrapper
                 webCore = b.webCore;
                 webView = b.webView;
                 webListener = b.webListener;
+                freed = b.freed;
                 Width = b.Width;
                 Height = b.Height;
             }
@@ -65,6 +67,11 @@ namespace WebControlWrapper
         /// </summary>
         private void Free()
         {
+            // A copy shares this flag with its source, so the first Dispose of either frees the
+            // native objects and every later one does nothing.
+            if (freed.Value)
+                return;
+            freed.Value = true;
             unsafe
             {
                 // The view pointer is not checked for null, unlike the listener and core pointers

@@ -29,6 +29,16 @@ namespace WebControlWrapper.Tests
             }
         }
 
+        [Fact]
+        public void DisposingTwiceOrDisposingACopyAndItsSourceFreesOnce()
+        {
+            BrowserContainer b = new BrowserContainer();
+            BrowserContainer copy = new BrowserContainer(b);
+            copy.Dispose();
+            b.Dispose();
+            b.Dispose();
+        }
+
         private static List<string> Load(BrowserContainer b, string url)
         {
             List<string> heard = new List<string>();
