@@ -77,17 +77,13 @@ namespace WebControlWrapper
                 // The view pointer is not checked for null, unlike the listener and core pointers
                 // below.
                 webView->Destroy();
-                MyWebViewListener* listener;
-                listener = webListener;
-                if (listener != null)
+                if (webListener != null)
                 {
-                    MyWebViewListener.Delete(listener);
+                    MyWebViewListener.Delete(webListener);
                 }
-                WebCore* core;
-                core = webCore;
-                if (core != null)
+                if (webCore != null)
                 {
-                    WebCore.Delete(core);
+                    WebCore.Delete(webCore);
                 }
             }
         }
