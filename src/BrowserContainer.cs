@@ -235,11 +235,9 @@ namespace WebControlWrapper
         {
             unsafe
             {
-                HWND__* hwnd;
-                hwnd = (HWND__*)(void*)Window;
                 // The Windows message fields are passed as they are; wParam and the message are
                 // reinterpreted as unsigned, so a negative int keeps its bits.
-                webView->InjectKeyboardEvent(hwnd, (uint)Msg, (uint)WParam, LParam);
+                webView->InjectKeyboardEvent((HWND__*)Window, (uint)Msg, (uint)WParam, LParam);
             }
         }
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
